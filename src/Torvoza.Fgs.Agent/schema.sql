@@ -1,0 +1,21 @@
+-- 生产总计划单模块的 SQLite 表结构（声明类型决定 .NET 类型：DECIMAL→decimal, BIT→bool, DATETIME→DateTime, INT→int）
+CREATE TABLE MasterPlan (MasterPlanID TEXT PRIMARY KEY, PlanDate DATETIME, Manual_ID TEXT, GoodsDate INT, Remark TEXT, Operator TEXT, Modi_Operator TEXT, Modi_Date DATETIME, Posted BIT, PostUser TEXT, PostDate DATETIME, Flag BIT, PrintTimes INT);
+CREATE TABLE MasterPlanGoods (MasterPlanGoodsID TEXT PRIMARY KEY, MasterPlanID TEXT, Goods_No TEXT, Quantity INT, Deliver_Date DATETIME, ExpectedDeliver_Date DATETIME, DpPrice DECIMAL, Price DECIMAL, ExpectedPrice DECIMAL, UnitPrice DECIMAL, Explain TEXT, Supply_No TEXT, "Check" BIT, Flag BIT, ModifyLock BIT, Purchase_ID TEXT, ModifyDate DATETIME);
+CREATE TABLE MasterPlanDetail (AutoId INTEGER PRIMARY KEY, MasterPlanID TEXT, MasterPlanGoodsID TEXT, ColorID TEXT, Long TEXT, S1 INT, S2 INT, S3 INT, S4 INT, S5 INT, S6 INT, S7 INT, S8 INT, S9 INT, S10 INT);
+CREATE TABLE Goods (Goods_No TEXT PRIMARY KEY, Goods_Name TEXT, Item TEXT, Pattern TEXT, Size_Class TEXT, Supply_No TEXT, DpPrice DECIMAL, WholeSalePrice DECIMAL);
+CREATE TABLE Color (ColorID TEXT PRIMARY KEY, Color TEXT);
+CREATE TABLE Size (Size_Class TEXT, SizeNo INT, Size TEXT);
+CREATE TABLE Barcode (Barcode TEXT PRIMARY KEY, Goods_No TEXT, ColorID TEXT, Long TEXT, SizeNo INT);
+CREATE TABLE Supply (Supply_No TEXT PRIMARY KEY, Supply_Abv TEXT, Supply_Na TEXT);
+CREATE TABLE Plan (PlanID TEXT PRIMARY KEY, Goods_No TEXT, MachiningPrice DECIMAL, MaterialPrice DECIMAL);
+CREATE TABLE Pm (PmNo TEXT PRIMARY KEY, Goods_No TEXT, ColorID TEXT, Long TEXT, S1 INT, S2 INT, S3 INT, S4 INT, S5 INT, S6 INT, S7 INT, S8 INT, S9 INT, S10 INT);
+CREATE TABLE PmDetail (AutoId INTEGER PRIMARY KEY, PmBill TEXT, BillID TEXT, PmNo TEXT, Goods_No TEXT, ColorID TEXT, Long TEXT, Quantity INT, S1 INT, S2 INT, S3 INT, S4 INT, S5 INT, S6 INT, S7 INT, S8 INT, S9 INT, S10 INT);
+CREATE TABLE Users (UserID TEXT PRIMARY KEY, UserName TEXT);
+CREATE TABLE UserRight (UserID TEXT, RightID TEXT);
+CREATE TABLE Options (Name TEXT PRIMARY KEY, Value TEXT);
+CREATE TABLE Language (ModuleID TEXT, ID TEXT, Text TEXT);
+CREATE TABLE GridProperty (FormName TEXT, UserID TEXT, ViewName TEXT, Layout TEXT);
+CREATE TABLE PrintTemplate (ModuleID TEXT, TemplateName TEXT, FileName TEXT);
+CREATE TABLE OperateLog (AutoId INTEGER PRIMARY KEY, LogType TEXT, UserID TEXT, LogTime DATETIME, FileName TEXT, ModuleName TEXT, Operate TEXT, BillID TEXT, Remark TEXT);
+INSERT INTO Options (Name, Value) VALUES ('GetPurchasePriceType', '1'), ('PurchasePriceGetInPriceForZero', '0'), ('PurchasePriceDecimal', '2'), ('IsShowDpPrice', '1');
+INSERT INTO Language (ModuleID, ID, Text) VALUES ('Common', 'Message', '提示');
