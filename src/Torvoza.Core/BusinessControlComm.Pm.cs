@@ -21,7 +21,6 @@ namespace Torvoza.Core
         public static bool IsClearPmDataByScan(PmViewer viewer) { return true; }
         public static bool CheckBillInputNotByPmMode(DataTable goods, PmViewer viewer) { return false; }
         public static void DeleteRowsFromGoodsDetailByPmViewer(KeyEventArgs e, DataTable goods, DataTable size, string goodsDetailIDField, PmViewer viewer) { }
-        public static string EnterToGetGoodsIDNew(DevGridView goods, DataTable size, string billIDField, string billID, string goodsDetailIDField) { return ""; }
     }
 
     /// <summary>

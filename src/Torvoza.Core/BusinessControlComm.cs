@@ -91,6 +91,20 @@ namespace Torvoza.Core
         }
         #endregion
 
+        #region 商品
+        /// <summary>
+        /// 货号回车：检查当前行的货号并按商品资料填写，返回货号，没有时返回空
+        /// </summary>
+        public static string EnterToGetGoodsIDNew(DevGridView goods, DataTable size, string billIDField, string billID, string goodsDetailIDField)
+        {
+            DataRow r = goods.GetFocusedDataRow();
+            string goodsNo = r == null ? "" : ConvertService.ConvertToString(r["Goods_No"]).Trim();
+            if (goodsNo.Length == 0 || !BusinessCommon.CheckGoodsNo(goodsNo, r.Table, r)) return "";
+            BusinessCommon.FillGoodsRow(r, goodsNo, size, billID, billIDField, goodsDetailIDField);
+            return goodsNo;
+        }
+        #endregion
+
         #region 商品图片
         private static Form _PictureForm;
 
