@@ -205,6 +205,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         private DataRow focusedRow;
         private GridColumn focusedColumn;
         private bool syncing;
+        private object editOld;
         private DataView list;
 
         public GridView()
@@ -264,25 +265,26 @@ namespace DevExpress.XtraGrid.Views.Grid
             {
                 GridColumn c = this.ColumnOf(e.ColumnIndex);
                 e.Cancel = !this.OptionsBehavior.Editable || c == null || !c.OptionsColumn.AllowEdit;
-            };
-            g.CellParsing += delegate(object s, DataGridViewCellParsingEventArgs e)
-            {
-                GridColumn c = this.ColumnOf(e.ColumnIndex);
-                this.SetFocus(e.RowIndex, false);
-                this.focusedColumn = c;
-                BaseContainerValidateEditorEventArgs a = new BaseContainerValidateEditorEventArgs(e.Value);
-                if (this.ValidatingEditor != null) this.ValidatingEditor(this, a);
-                DataRow r = this.GetDataRow(e.RowIndex);
-                object value = a.Valid ? a.Value : r[c.FieldName];
-                if (value == null || (value is string && ((string)value).Length == 0 && r.Table.Columns[c.FieldName].DataType != typeof(string))) value = DBNull.Value;
-                else if (!(value is DBNull)) value = Convert.ChangeType(value, r.Table.Columns[c.FieldName].DataType);
-                e.Value = value;
-                e.ParsingApplied = true;
-                if (!a.Valid && !string.IsNullOrEmpty(a.ErrorText)) MessageBox.Show(a.ErrorText);
+                this.editOld = e.Cancel ? null : this.GetDataRow(e.RowIndex)[c.FieldName];
             };
             g.CellValueChanged += delegate(object s, DataGridViewCellEventArgs e)
             {
-                if (e.RowIndex >= 0 && !this.syncing) this.RaiseCellValueChanged(e.RowIndex, this.ColumnOf(e.ColumnIndex));
+                if (e.RowIndex < 0 || this.syncing || this.editOld == null) return;
+                // 与DevExpress一样在保存输入值之前验证：先恢复原值再引发ValidatingEditor
+                DataRow r = this.GetDataRow(e.RowIndex);
+                GridColumn c = this.ColumnOf(e.ColumnIndex);
+                object typed = r[c.FieldName], old = this.editOld;
+                this.editOld = null;
+                this.syncing = true;
+                r[c.FieldName] = old;
+                this.syncing = false;
+                this.SetFocus(e.RowIndex, false);
+                this.focusedColumn = c;
+                BaseContainerValidateEditorEventArgs a = new BaseContainerValidateEditorEventArgs(typed);
+                if (this.ValidatingEditor != null) this.ValidatingEditor(this, a);
+                if (!a.Valid && !string.IsNullOrEmpty(a.ErrorText)) MessageBox.Show(a.ErrorText);
+                r[c.FieldName] = a.Valid ? a.Value ?? DBNull.Value : old;
+                this.RaiseCellValueChanged(e.RowIndex, c);
             };
             g.CellDoubleClick += delegate(object s, DataGridViewCellEventArgs e)
             {
