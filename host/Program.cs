@@ -22,6 +22,7 @@ namespace MasterPlanHost
             Form main = new Form();
             main.IsMdiContainer = true;
             main.Text = "ERP";
+            main.Size = new System.Drawing.Size(1024, 700);
             main.WindowState = FormWindowState.Maximized;
             main.Load += delegate
             {

@@ -188,6 +188,7 @@ namespace Torvoza.Core
             {
                 string caption = ConvertService.ConvertToString(DbHelper.Scalar("SELECT Size FROM Size WHERE Size_Class = @p0 AND SizeNo = @p1", sizeClass, i));
                 size.Columns["S" + i].Caption = caption.Length > 0 ? caption : "S" + i;
+                size.Columns["S" + i].Visible = i <= CacheManager.MaxSizeCount;
             }
         }
 

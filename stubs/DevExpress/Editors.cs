@@ -242,7 +242,14 @@ namespace DevExpress.XtraEditors
             get { return this.Orientation == Orientation.Vertical; }
             set { this.Orientation = value ? Orientation.Vertical : Orientation.Horizontal; }
         }
+        /// <summary>Size of the fixed panel.</summary>
         public int SplitterPosition { get; set; }
+        protected override void OnSizeChanged(EventArgs e)
+        {
+            base.OnSizeChanged(e);
+            int distance = (this.Horizontal ? this.Width : this.Height) - this.SplitterPosition - this.SplitterWidth;
+            if (this.FixedPanel == SplitFixedPanel.Panel2 && this.SplitterPosition > 0 && distance > this.Panel1MinSize) this.SplitterDistance = distance;
+        }
         public SplitPanelVisibility PanelVisibility
         {
             get { return this.Panel2Collapsed ? SplitPanelVisibility.Panel1 : this.Panel1Collapsed ? SplitPanelVisibility.Panel2 : SplitPanelVisibility.Both; }
