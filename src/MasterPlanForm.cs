@@ -238,13 +238,13 @@ namespace Torvoza.Eip
         private void ToolbarHorizontalExport_Click(object sender, ItemClickEventArgs e)
         {
             ExportHelper.BillExportHorz(Export());
-            BusinessCommon.RecordOperateLogData(0, FileName, ModuleName, "尺码竖排", txtMasterPlanID.Text.Trim(), "");
+            BusinessCommon.RecordOperateLogData(0, FileName, ModuleName, "尺码横排", txtMasterPlanID.Text.Trim(), "");
         }
 
         private void ToolbarVerticalExport_Click(object sender, ItemClickEventArgs e)
         {
             ExportHelper.BillExportVertical(Export());
-            BusinessCommon.RecordOperateLogData(0, FileName, ModuleName, "尺码横排", txtMasterPlanID.Text.Trim(), "");
+            BusinessCommon.RecordOperateLogData(0, FileName, ModuleName, "尺码竖排", txtMasterPlanID.Text.Trim(), "");
         }
         private BillInfo Export()
         {

@@ -70,6 +70,20 @@ namespace Tests
             Assert.True(this.Item("New").Enabled);
         }
 
+        [Fact]
+        public void SupplierIsPickedInTheSelectForm()
+        {
+            Sql("INSERT INTO Supply VALUES ('GY02', '锦绣', '锦绣制衣厂')");
+            this.Open();
+            this.Click("New");
+            this.Type(this.Goods, "Goods_No", "G002");
+            this.Answer(f => { f.Controls.OfType<TextBox>().First().Text = "GY02"; f.Controls.OfType<Button>().First().PerformClick(); return DialogResult.OK; });
+            DataGridView g = (DataGridView)this.Goods.GridControl.Controls[0];
+            typeof(DataGridView).GetMethod("OnCellDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(g, new object[] { new DataGridViewCellEventArgs(g.Columns["Supply_No"].Index, 0) });
+            Assert.Equal("锦绣", this.Goods.GetFocusedDataRow()["Supply_Abv"]);
+        }
+
         [Theory]
         [InlineData("1", "0", "G001", 35)]
         [InlineData("2", "0", "G001", 95)]
