@@ -84,6 +84,19 @@ namespace Tests
             Assert.Equal("锦绣", this.Goods.GetFocusedDataRow()["Supply_Abv"]);
         }
 
+        [Fact]
+        public void DeletingAGoodsLineDeletesItsSizes()
+        {
+            SeedBills();
+            this.Open("MP20261201001");
+            this.Click("Modify");
+            this.Answer(DialogResult.Yes);
+            DataGridView g = (DataGridView)this.Goods.GridControl.Controls[0];
+            typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(g, new object[] { new KeyEventArgs(Keys.Delete) });
+            Assert.Equal(0, this.Goods.RowCount);
+            Assert.Equal(0, this.Field<DataSet>("_DsMain").Tables["MasterPlanDetail"].Select().Length);
+        }
+
         [Theory]
         [InlineData("1", "0", "G001", 35)]
         [InlineData("2", "0", "G001", 95)]
