@@ -34,7 +34,9 @@ namespace Tests
             this.SizeForm(2, 3);
             Assert.Equal(5, line["Quantity"]);
             Assert.Equal(1, this.View("dgSizeDetail").RowCount);
+            this.Goods.NewRow();
             this.Click("Save");
+            Assert.Equal(1L, Value("SELECT COUNT(*) FROM MasterPlanGoods"));
             string id = this.Get<TextEdit>("txtMasterPlanID").Text;
             Assert.Matches("^MP" + DateTime.Today.ToString("yyyyMMdd") + "001$", id);
             Assert.Equal(id, this.View("devGridControl1").GetFocusedDataRow()["MasterPlanID"]);

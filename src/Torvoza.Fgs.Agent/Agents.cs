@@ -103,7 +103,7 @@ namespace Torvoza.Fgs.Agent
                     string op = Convert.ToString(m["Operator"]);
                     DbHelper.InsertRow(cn, "MasterPlan", m, "MasterPlanID", id, "Operator", op == "" ? userID : op, "Posted", false, "Flag", false, "PrintTimes", 0);
                 }
-                foreach (DataRow r in ds.Tables["MasterPlanGoods"].Rows)
+                foreach (DataRow r in ds.Tables["MasterPlanGoods"].Select("Goods_No <> ''"))
                     DbHelper.InsertRow(cn, "MasterPlanGoods", r, "MasterPlanID", id);
                 foreach (DataRow r in ds.Tables["MasterPlanDetail"].Rows)
                     DbHelper.InsertRow(cn, "MasterPlanDetail", r, "MasterPlanID", id);
