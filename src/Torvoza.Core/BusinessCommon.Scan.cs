@@ -1,6 +1,8 @@
 using System;
 using System.Data;
+using Regent;
 using Torvoza.Common;
+using Torvoza.Fgs.Agent;
 
 namespace Torvoza.Core
 {
@@ -9,6 +11,46 @@ namespace Torvoza.Core
     /// </summary>
     public partial class BusinessCommon
     {
-        public static void BillGetDataByBarcodeScan(DataTable goods, DataTable size, DataRow scanRow, bool isByNeatCode, string billID, string billIDField, string goodsDetailIDField, ref DataRow goodsRow, ref DataRow sizeRow, ref bool isAddGoods) { }
+        /// <summary>扫描数量加到商品行和该颜色内长的尺码行；整码扫描加到尺码组的每个尺码</summary>
+        public static void BillGetDataByBarcodeScan(DataTable goods, DataTable size, DataRow scanRow, bool isByNeatCode, string billID, string billIDField, string goodsDetailIDField, ref DataRow goodsRow, ref DataRow sizeRow, ref bool isAddGoods)
+        {
+            int[] qty = new int[CacheManager.MaxSizeCount];
+            foreach (DataRow r in DbHelper.Query(isByNeatCode ? "SELECT SizeNo FROM Size WHERE Size_Class = @p0" : "SELECT @p1", scanRow["Size_Class"], scanRow["SizeNo"]).Rows)
+                qty[ConvertService.ConvertToInt(r[0]) - 1] = ConvertService.ConvertToInt(scanRow["Quantity"]);
+            goodsRow = BillGetGoodsRow(goods, size, scanRow, billID, billIDField, goodsDetailIDField, ref isAddGoods);
+            sizeRow = BillAddSizeQuantity(goodsRow, size, scanRow, qty, goodsDetailIDField);
+        }
+
+        internal static DataRow BillGetGoodsRow(DataTable goods, DataTable size, DataRow scanRow, string billID, string billIDField, string goodsDetailIDField, ref bool isAddGoods)
+        {
+            DataRow[] rs = goods.Select("Goods_No = '" + scanRow["Goods_No"] + "'");
+            if (rs.Length > 0) return rs[0];
+            DataRow r = goods.NewRow();
+            FillGoodsRow(r, scanRow["Goods_No"].ToString(), size, billID, billIDField, goodsDetailIDField);
+            goods.Rows.Add(r);
+            isAddGoods = true;
+            return r;
+        }
+
+        internal static DataRow BillAddSizeQuantity(DataRow goodsRow, DataTable size, DataRow scanRow, int[] qty, string goodsDetailIDField)
+        {
+            string filter = goodsDetailIDField + " = '" + goodsRow[goodsDetailIDField] + "'";
+            DataRow[] rs = size.Select(string.Format("{0} AND ISNULL(ColorID, '') = '{1}' AND ISNULL(Long, '') = '{2}'", filter, scanRow["ColorID"], scanRow["Long"]));
+            DataRow s = rs.Length > 0 ? rs[0] : size.Rows.Add();
+            if (rs.Length == 0)
+            {
+                GenericCommon.CopyDataRow(s, goodsRow);
+                s["ColorID"] = scanRow["ColorID"];
+                s["Long"] = scanRow["Long"];
+                s["Color"] = DbHelper.Scalar("SELECT Color FROM Color WHERE ColorID = @p0", s["ColorID"]) ?? DBNull.Value;
+            }
+            int total = 0;
+            for (int i = 0; i < qty.Length; i++)
+                if (qty[i] != 0) s["S" + (i + 1)] = ConvertService.ConvertToInt(s["S" + (i + 1)]) + qty[i];
+            foreach (DataRow r in size.Select(filter))
+                total += SizeQuantity(r, qty.Length);
+            goodsRow["Quantity"] = total;
+            return s;
+        }
     }
 }
