@@ -21,6 +21,7 @@ namespace Torvoza.Common
     public class CommonCustomerEventArgs : EventArgs
     {
         public bool Cancel { get; set; }
+        public DataTable Data { get; set; }
     }
 
     /// <summary>

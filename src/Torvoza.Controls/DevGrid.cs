@@ -44,7 +44,7 @@ namespace Torvoza.Controls
         {
             base.OnKeyDown(e);
             if (e.Handled || !this.OptionsBehavior.Editable) return;
-            if (e.KeyCode == Keys.Down && this.AllowAddRow && this.FocusedRowHandle == this.RowCount - 1)
+            if (e.KeyCode == Keys.Down && this.AllowAddRow && (this.RowCount == 0 || this.FocusedRowHandle == this.RowCount - 1))
             {
                 this.NewRow();
                 e.Handled = true;

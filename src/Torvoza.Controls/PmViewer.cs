@@ -3,7 +3,6 @@ using System.Data;
 using System.Windows.Forms;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraGrid.Columns;
-using Regent;
 using Torvoza.Common;
 using Torvoza.Fgs.Agent;
 
@@ -29,11 +28,12 @@ namespace Torvoza.Controls
             this.gridView1.ValidatingEditor += this.gridView1_ValidatingEditor;
             this.gridView1.CellValueChanged += delegate
             {
-                if (this.valid && this.PmSynchronizeToBillDetail != null) this.PmSynchronizeToBillDetail(this, new PmCustomerEventArgs { PmData = this.dataSource });
+                if (this.valid && this.PmSynchronizeToBillDetail != null) this.PmSynchronizeToBillDetail(this, new CommonCustomerEventArgs { Data = this.dataSource });
                 this.valid = false;
             };
-            this.gridView1.BeforeDeleteRow += delegate
+            this.gridView1.BeforeDeleteRow += delegate(int rowHandle)
             {
+                this.gridView1.GetDataRow(rowHandle)["Quantity"] = 0;
                 if (this.PmBeforeDeleteRow != null) this.PmBeforeDeleteRow(this, new KeyEventArgs(Keys.Delete));
                 return true;
             };
@@ -41,7 +41,6 @@ namespace Torvoza.Controls
             this.Controls.Add(this.gridControl1);
         }
 
-        /// <summary>是否已设置数据</summary>
         public bool IsInit { get; set; }
 
         public DataTable DataSource
@@ -53,28 +52,13 @@ namespace Torvoza.Controls
                 this.IsInit = true;
                 GenericCommon.GridViewSetCaption(this.gridView1, "", new string[] { "PmNo", "Goods_No", "ColorID", "Long", "Quantity" }, new string[] { "PM号", "货号", "颜色", "内长", "包数" });
                 foreach (GridColumn c in this.gridView1.Columns)
-                {
                     c.OptionsColumn.AllowEdit = c.FieldName == "PmNo" || c.FieldName == "Quantity";
-                    c.Visible = c.FieldName[0] != 'S' || int.Parse(c.FieldName.Substring(1)) <= CacheManager.MaxSizeCount;
-                }
-                this.Editable = this.Editable;
             }
         }
 
-        /// <summary>是否可编辑，可编辑时表格至少有一行</summary>
         public bool Editable
         {
-            get { return this.gridView1.OptionsBehavior.Editable; }
-            set
-            {
-                this.gridView1.OptionsBehavior.Editable = value;
-                if (value && this.gridView1.RowCount == 0) this.gridView1.NewRow();
-            }
-        }
-
-        public DataRow FocusedRow
-        {
-            get { return this.gridView1.GetFocusedDataRow(); }
+            set { this.gridView1.OptionsBehavior.Editable = value; }
         }
 
         protected override void OnVisibleChanged(EventArgs e)
@@ -89,9 +73,8 @@ namespace Torvoza.Controls
             if (this.PmValidateEditor != null) this.PmValidateEditor(this, a);
             if (!a.Cancel && this.gridView1.FocusedColumn.FieldName == "PmNo")
             {
-                DataRow r = this.gridView1.GetFocusedDataRow();
-                DataTable dt = DbHelper.Query("SELECT *, IFNULL(@p1, 1) AS Quantity FROM Pm JOIN Goods USING (Goods_No) WHERE PmNo = @p0", e.Value, r["Quantity"]);
-                if (dt.Rows.Count > 0) GenericCommon.CopyDataRow(r, dt.Rows[0]);
+                DataTable dt = DbHelper.Query("SELECT * FROM Pm JOIN Goods USING (Goods_No) WHERE PmNo = @p0", e.Value);
+                if (dt.Rows.Count > 0) GenericCommon.CopyDataRow(this.gridView1.GetFocusedDataRow(), dt.Rows[0]);
                 else e.ErrorText = "PM号不存在：" + e.Value;
                 a.Cancel = dt.Rows.Count == 0;
             }
@@ -106,17 +89,11 @@ namespace Torvoza.Controls
         /// <summary>扫描的包数加到该PM号的行，没有时加一行</summary>
         public void MergeDataSource(DataRow pmRow)
         {
-            DataRow[] rs = this.dataSource.Select("PmNo = '" + pmRow["PmNo"] + "' OR ISNULL(PmNo, '') = ''", "PmNo DESC");
+            DataRow[] rs = this.dataSource.Select("PmNo = '" + pmRow["PmNo"] + "'");
             DataRow r = rs.Length > 0 ? rs[0] : this.dataSource.Rows.Add();
             int packs = ConvertService.ConvertToInt(r["Quantity"]) + ConvertService.ConvertToInt(pmRow["Quantity"]);
             GenericCommon.CopyDataRow(r, pmRow);
             r["Quantity"] = packs;
         }
-    }
-
-    /// <summary>PM录单事件参数：全部PM行</summary>
-    public class PmCustomerEventArgs : CommonCustomerEventArgs
-    {
-        public DataTable PmData { get; set; }
     }
 }

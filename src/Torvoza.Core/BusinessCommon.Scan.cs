@@ -1,4 +1,3 @@
-using System;
 using System.Data;
 using Regent;
 using Torvoza.Common;
@@ -17,32 +16,27 @@ namespace Torvoza.Core
             int[] qty = new int[CacheManager.MaxSizeCount];
             foreach (DataRow r in DbHelper.Query(isByNeatCode ? "SELECT SizeNo FROM Size WHERE Size_Class = @p0" : "SELECT @p1", scanRow["Size_Class"], scanRow["SizeNo"]).Rows)
                 qty[ConvertService.ConvertToInt(r[0]) - 1] = ConvertService.ConvertToInt(scanRow["Quantity"]);
-            goodsRow = BillGetGoodsRow(goods, size, scanRow, billID, billIDField, goodsDetailIDField, ref isAddGoods);
-            sizeRow = BillAddSizeQuantity(goodsRow, size, scanRow, qty, goodsDetailIDField);
+            BillAddQuantity(goods, size, scanRow, qty, billID, billIDField, goodsDetailIDField, ref goodsRow, ref sizeRow, ref isAddGoods);
         }
 
-        internal static DataRow BillGetGoodsRow(DataTable goods, DataTable size, DataRow scanRow, string billID, string billIDField, string goodsDetailIDField, ref bool isAddGoods)
+        internal static void BillAddQuantity(DataTable goods, DataTable size, DataRow scanRow, int[] qty, string billID, string billIDField, string goodsDetailIDField, ref DataRow goodsRow, ref DataRow sizeRow, ref bool isAddGoods)
         {
             DataRow[] rs = goods.Select("Goods_No = '" + scanRow["Goods_No"] + "'");
-            if (rs.Length > 0) return rs[0];
-            DataRow r = goods.NewRow();
-            FillGoodsRow(r, scanRow["Goods_No"].ToString(), size, billID, billIDField, goodsDetailIDField);
-            goods.Rows.Add(r);
-            isAddGoods = true;
-            return r;
-        }
-
-        internal static DataRow BillAddSizeQuantity(DataRow goodsRow, DataTable size, DataRow scanRow, int[] qty, string goodsDetailIDField)
-        {
+            goodsRow = rs.Length > 0 ? rs[0] : goods.NewRow();
+            if (rs.Length == 0)
+            {
+                FillGoodsRow(goodsRow, scanRow["Goods_No"].ToString(), size, billID, billIDField, goodsDetailIDField);
+                goods.Rows.Add(goodsRow);
+                isAddGoods = true;
+            }
             string filter = goodsDetailIDField + " = '" + goodsRow[goodsDetailIDField] + "'";
-            DataRow[] rs = size.Select(string.Format("{0} AND ISNULL(ColorID, '') = '{1}' AND ISNULL(Long, '') = '{2}'", filter, scanRow["ColorID"], scanRow["Long"]));
-            DataRow s = rs.Length > 0 ? rs[0] : size.Rows.Add();
+            rs = size.Select(string.Format("{0} AND ISNULL(ColorID, '') = '{1}' AND ISNULL(Long, '') = '{2}'", filter, scanRow["ColorID"], scanRow["Long"]));
+            DataRow s = sizeRow = rs.Length > 0 ? rs[0] : size.Rows.Add();
             if (rs.Length == 0)
             {
                 GenericCommon.CopyDataRow(s, goodsRow);
                 s["ColorID"] = scanRow["ColorID"];
                 s["Long"] = scanRow["Long"];
-                s["Color"] = DbHelper.Scalar("SELECT Color FROM Color WHERE ColorID = @p0", s["ColorID"]) ?? DBNull.Value;
             }
             int total = 0;
             for (int i = 0; i < qty.Length; i++)
@@ -50,7 +44,6 @@ namespace Torvoza.Core
             foreach (DataRow r in size.Select(filter))
                 total += SizeQuantity(r, qty.Length);
             goodsRow["Quantity"] = total;
-            return s;
         }
     }
 }

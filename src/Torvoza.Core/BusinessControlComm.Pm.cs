@@ -21,7 +21,7 @@ namespace Torvoza.Core
             XtraTabPage page = new XtraTabPage { Name = "xtraTabPagePmViewer", Text = "PM录单" };
             PmViewer viewer = new PmViewer { Dock = DockStyle.Fill };
             page.Controls.Add(viewer);
-            form.Controls.Find("xtraTabPage2", true)[0].Controls.OfType<XtraTabControl>().First().TabPages.Add(page);
+            ((XtraTabControl)form.Controls.Find("xtraTabControl2", true)[0]).TabPages.Add(page);
             return viewer;
         }
 
@@ -29,7 +29,7 @@ namespace Torvoza.Core
         public static void BillSetPmDetail(DataSet ds, PmViewer viewer)
         {
             if (ds.Tables.Contains("PmDetail")) ds.Tables.Remove("PmDetail");
-            if (viewer == null || !viewer.IsInit) return;
+            if (!viewer.IsInit) return;
             DataTable dt = viewer.DataSource.Clone();
             foreach (DataRow r in viewer.DataSource.Select("PmNo <> ''"))
                 dt.ImportRow(r);
@@ -79,8 +79,8 @@ namespace Torvoza.Core
         /// <summary>有PM数据时询问是否清空，否则不能扫描</summary>
         public static bool IsClearPmDataByScan(PmViewer viewer)
         {
-            if (viewer == null || viewer.DataSource == null || viewer.DataSource.Select("PmNo <> ''").Length == 0) return true;
-            if (MessageBox.Show("将清空PM录单数据，是否继续？", LanguageManager.GetLanguage("Common", "Message"), MessageBoxButtons.YesNo) != DialogResult.Yes) return false;
+            if (viewer.DataSource.Select("PmNo <> ''").Length == 0) return true;
+            if (MessageBox.Show("将清空PM录单数据，是否继续？", "提示", MessageBoxButtons.YesNo) != DialogResult.Yes) return false;
             ClearPmData(viewer);
             return true;
         }
@@ -88,24 +88,15 @@ namespace Torvoza.Core
         /// <summary>本单已有不是PM录入的商品时提示并返回true</summary>
         public static bool CheckBillInputNotByPmMode(DataTable goods, PmViewer viewer)
         {
-            foreach (DataRow r in goods.Select("Goods_No <> ''"))
-            {
-                if (viewer.DataSource.Select("Goods_No = '" + r["Goods_No"] + "'").Length > 0) continue;
-                BusinessCommon.ShowMessage("本单已有非PM录入的商品，不能PM录单！", "");
-                return true;
-            }
-            return false;
+            if (goods.Select("Goods_No <> ''").All(r => viewer.DataSource.Select("Goods_No = '" + r["Goods_No"] + "'").Length > 0)) return false;
+            BusinessCommon.ShowMessage("本单已有非PM录入的商品，不能PM录单！", "");
+            return true;
         }
 
-        /// <summary>删除PM行：从商品行和尺码行减去其数量，商品行数量为0时删除</summary>
+        /// <summary>删除PM行（包数已置0）：按PM行重建商品行和尺码行</summary>
         public static void DeleteRowsFromGoodsDetailByPmViewer(KeyEventArgs e, DataTable goods, DataTable size, string goodsDetailIDField, PmViewer viewer)
         {
-            DataRow p = viewer.FocusedRow;
-            foreach (DataRow g in goods.Select("Goods_No = '" + p["Goods_No"] + "'"))
-            {
-                BusinessCommon.BillAddSizeQuantity(g, size, p, PmController.PmQuantity(p, -ConvertService.ConvertToInt(p["Quantity"])), goodsDetailIDField);
-                if (ConvertService.ConvertToInt(g["Quantity"]) == 0) g.Delete();
-            }
+            if (!CheckBillInputNotByPmMode(goods, viewer)) PmController.PmDetailSynchronizeToBillDetail(goods, size, null, null, goodsDetailIDField, new CommonCustomerEventArgs { Data = viewer.DataSource }, null, null);
         }
     }
 
@@ -117,8 +108,10 @@ namespace Torvoza.Core
         /// <summary>PM包数乘每包尺码数量，加到商品行和尺码行</summary>
         public static void BillGetDataByPmScan(DataTable goods, DataTable size, DataRow pmRow, string billID, string billIDField, string goodsDetailIDField, ref DataRow goodsRow, ref DataRow sizeRow, ref bool isAddGoods)
         {
-            goodsRow = BusinessCommon.BillGetGoodsRow(goods, size, pmRow, billID, billIDField, goodsDetailIDField, ref isAddGoods);
-            sizeRow = BusinessCommon.BillAddSizeQuantity(goodsRow, size, pmRow, PmQuantity(pmRow, ConvertService.ConvertToInt(pmRow["Quantity"])), goodsDetailIDField);
+            int[] qty = new int[CacheManager.MaxSizeCount];
+            for (int i = 0; i < qty.Length; i++)
+                qty[i] = ConvertService.ConvertToInt(pmRow["Quantity"]) * ConvertService.ConvertToInt(pmRow["S" + (i + 1)]);
+            BusinessCommon.BillAddQuantity(goods, size, pmRow, qty, billID, billIDField, goodsDetailIDField, ref goodsRow, ref sizeRow, ref isAddGoods);
         }
 
         /// <summary>按全部PM行重建商品行和尺码行，新商品行调用newGoodsRow</summary>
@@ -126,7 +119,7 @@ namespace Torvoza.Core
         {
             foreach (DataRow s in size.Select())
                 s.Delete();
-            foreach (DataRow p in ((PmCustomerEventArgs)e).PmData.Select("PmNo <> '' AND Quantity <> 0"))
+            foreach (DataRow p in e.Data.Select("PmNo <> '' AND Quantity <> 0"))
             {
                 DataRow g = null, s = null;
                 bool isAdd = false;
@@ -135,14 +128,6 @@ namespace Torvoza.Core
             }
             foreach (DataRow g in goods.Select())
                 if (size.Select(goodsDetailIDField + " = '" + g[goodsDetailIDField] + "'").Length == 0) g.Delete();
-        }
-
-        internal static int[] PmQuantity(DataRow pmRow, int packs)
-        {
-            int[] qty = new int[CacheManager.MaxSizeCount];
-            for (int i = 0; i < qty.Length; i++)
-                qty[i] = packs * ConvertService.ConvertToInt(pmRow["S" + (i + 1)]);
-            return qty;
         }
     }
 }

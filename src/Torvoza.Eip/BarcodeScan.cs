@@ -66,14 +66,13 @@ namespace Torvoza.Eip
                 return;
             }
             DataRow r = this.Row = this.PmRow = dt.Rows[0];
-            this.GoodsNo = ConvertService.ConvertToString(r["Goods_No"]);
-            this.ColorID = ConvertService.ConvertToString(r["ColorID"]);
-            this.LongNo = ConvertService.ConvertToString(r["Long"]);
+            this.GoodsNo = r["Goods_No"].ToString();
+            this.ColorID = r["ColorID"].ToString();
+            this.LongNo = r["Long"].ToString();
             int n = this.IsPmScan ? 10 : ConvertService.ConvertToInt(r["SizeNo"]);
             while (this.IsPmScan && n > 1 && ConvertService.ConvertToInt(r["S" + n]) == 0) n--;
             this.SizeFieldName = "S" + n;
             if (this.ScanCompleted != null) this.ScanCompleted(this, e);
-            if (e.Cancel) BusinessCommon.ShowMessage("本单没有可减少的数量：" + code, "");
         }
     }
 }
