@@ -87,6 +87,17 @@ namespace Tests
         }
 
         [Fact]
+        public void EnterOnTheGoodsCodeFillsTheLine()
+        {
+            this.Open();
+            this.Click("New");
+            this.Goods.GetFocusedDataRow()["Goods_No"] = "G002";
+            this.Goods.FocusedColumn = this.Goods.Columns["Goods_No"];
+            typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(this.Goods.GridControl.Controls[0], new object[] { new KeyEventArgs(Keys.Enter) });
+            Assert.Equal("女式长裤 GY01 0", string.Join(" ", this.Goods.GetFocusedDataRow()["Goods_Name"], this.Goods.GetFocusedDataRow()["Supply_No"], this.Goods.GetFocusedDataRow()["Price"]));
+        }
+
+        [Fact]
         public void DeletingAGoodsLineDeletesItsSizes()
         {
             SeedBills();
