@@ -1,3 +1,4 @@
+using System;
 using System.Data;
 using Regent;
 using Torvoza.Common;
@@ -21,7 +22,7 @@ namespace Torvoza.Core
 
         internal static void BillAddQuantity(DataTable goods, DataTable size, DataRow scanRow, int[] qty, string billID, string billIDField, string goodsDetailIDField, ref DataRow goodsRow, ref DataRow sizeRow, ref bool isAddGoods)
         {
-            DataRow[] rs = goods.Select("Goods_No = '" + scanRow["Goods_No"] + "'");
+            DataRow[] rs = goods.Select("Goods_No = '" + scanRow["Goods_No"].ToString().Replace("'", "''") + "'");
             goodsRow = rs.Length > 0 ? rs[0] : goods.NewRow();
             if (rs.Length == 0)
             {
@@ -37,6 +38,7 @@ namespace Torvoza.Core
                 GenericCommon.CopyDataRow(s, goodsRow);
                 s["ColorID"] = scanRow["ColorID"];
                 s["Long"] = scanRow["Long"];
+                s["Color"] = DbHelper.Scalar("SELECT Color FROM Color WHERE ColorID = @p0", scanRow["ColorID"]) ?? DBNull.Value;
             }
             int total = 0;
             for (int i = 0; i < qty.Length; i++)

@@ -64,30 +64,19 @@ namespace Torvoza.Eip.BillExchange
             bool down = h[4] == "Size";
             foreach (string no in lines.Skip(1).Select(c => c[0]).Distinct())
                 if (!GenericCommon.IsHasRow(Goods.Select(no, null, "Goods_No"))) return "货号不存在：" + no;
-            DataTable goods = info.DsMain.Tables[info.GoodsDetailTableName], size = info.DsMain.Tables[info.SizeDetailTableName];
-            string id = info.GoodsDetailIDFieldName;
+            DataTable scan = new DataTable();
+            scan.Columns.Add("Goods_No");
+            scan.Columns.Add("ColorID");
+            scan.Columns.Add("Long");
             foreach (string[] c in lines.Skip(1))
             {
-                DataRow g = goods.Select("Goods_No = '" + c[0].Replace("'", "''") + "'").FirstOrDefault();
-                if (g == null) BusinessCommon.FillGoodsRow(g = goods.Rows.Add(), c[0], size, info.BillID, info.BillIDFieldName, id);
-                DataRow s = size.Select(id + " = '" + g[id] + "'").FirstOrDefault(r => ConvertToString(r["ColorID"]) == c[2] && ConvertToString(r["Long"]) == c[3]);
-                if (s == null)
-                {
-                    s = size.Rows.Add();
-                    s[id] = g[id];
-                    s[info.BillIDFieldName] = info.BillID;
-                    s["ColorID"] = c[2];
-                    s["Long"] = c[3];
-                    s["Color"] = ConvertToString(DbHelper.Scalar("SELECT Color FROM Color WHERE ColorID = @p0", c[2]));
-                }
+                int[] qty = new int[CacheManager.MaxSizeCount];
                 for (int j = 4; j < (down ? 5 : c.Length); j++)
-                {
-                    string field = down ? c[4] : h[j];
-                    s[field] = ConvertToInt(s[field]) + ConvertToInt(c[down ? 5 : j]);
-                }
+                    qty[ConvertToInt((down ? c[4] : h[j]).Substring(1)) - 1] += ConvertToInt(c[down ? 5 : j]);
+                DataRow g = null, s = null;
+                bool isAdd = false;
+                BusinessCommon.BillAddQuantity(info.DsMain.Tables[info.GoodsDetailTableName], info.DsMain.Tables[info.SizeDetailTableName], scan.Rows.Add(c[0], c[2], c[3]), qty, info.BillID, info.BillIDFieldName, info.GoodsDetailIDFieldName, ref g, ref s, ref isAdd);
             }
-            foreach (DataRow g in goods.Select())
-                g["Quantity"] = size.Select(id + " = '" + g[id] + "'").Sum(r => BusinessCommon.SizeQuantity(r, CacheManager.MaxSizeCount));
             return null;
         }
 
