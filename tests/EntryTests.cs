@@ -12,10 +12,21 @@ namespace Tests
     {
         private DevGridView Goods { get { return this.View("dgGoodsDetail"); } }
 
-        /// <summary>Answers the size form with one colour row of S and M.</summary>
+        /// <summary>Answers the size form by typing one colour row of S and M into its new row.</summary>
         private void SizeForm(int s, int m)
         {
-            this.Answer(f => { ((DataTable)f.Controls.OfType<DataGridView>().First().DataSource).Rows.Add("01", "", s, m); return DialogResult.OK; });
+            this.Answer(f =>
+            {
+                DataGridView g = f.Controls.OfType<DataGridView>().First();
+                g.CurrentCell = g.Rows[0].Cells[0];
+                foreach (object[] cell in new[] { new object[] { 0, "01" }, new object[] { 2, s }, new object[] { 3, m } })
+                {
+                    g.CurrentCell = g.Rows[g.CurrentCell.RowIndex].Cells[(int)cell[0]];
+                    g.BeginEdit(true);
+                    g.EditingControl.Text = cell[1].ToString();
+                }
+                return DialogResult.OK;
+            });
             this.Form.OpenSizeDetailForm();
         }
 
@@ -34,6 +45,7 @@ namespace Tests
             this.SizeForm(2, 3);
             Assert.Equal(5, line["Quantity"]);
             Assert.Equal(1, this.View("dgSizeDetail").RowCount);
+            Assert.Equal("黑色", this.View("dgSizeDetail").GetFocusedDataRow()["Color"]);
             this.Goods.NewRow();
             this.Click("Save");
             Assert.Equal(1L, Value("SELECT COUNT(*) FROM MasterPlanGoods"));
@@ -81,9 +93,14 @@ namespace Tests
             this.Type(this.Goods, "Goods_No", "G002");
             this.Answer(f => { f.Controls.OfType<TextBox>().First().Text = "GY02"; f.Controls.OfType<Button>().First().PerformClick(); return DialogResult.OK; });
             DataGridView g = (DataGridView)this.Goods.GridControl.Controls[0];
+            this.Goods.FocusedColumn = this.Goods.Columns["Supply_No"];
+            g.BeginEdit(true);
             typeof(DataGridView).GetMethod("OnCellDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                 .Invoke(g, new object[] { new DataGridViewCellEventArgs(g.Columns["Supply_No"].Index, 0) });
-            Assert.Equal("锦绣", this.Goods.GetFocusedDataRow()["Supply_Abv"]);
+            g.EndEdit();
+            Assert.Equal("GY02 锦绣", this.Goods.GetFocusedDataRow()["Supply_No"] + " " + this.Goods.GetFocusedDataRow()["Supply_Abv"]);
+            this.Click("Save");
+            Assert.Equal("GY02", Value("SELECT Supply_No FROM MasterPlanGoods"));
         }
 
         [Fact]

@@ -56,6 +56,7 @@ namespace Tests
                 form.Import(new[] { this.file });
                 string id = (string)Value("SELECT MasterPlanID FROM MasterPlan WHERE Operator = 'admin' AND Posted = 0");
                 Assert.EndsWith(id, (string)form.Controls.OfType<ListBox>().Single().Items[0]);
+                Assert.Equal(System.DateTime.Today, Value("SELECT PlanDate FROM MasterPlan WHERE MasterPlanID = @p0", id));
                 Assert.Equal("G002,4,259,4", Value("SELECT Goods_No || ',' || Quantity || ',' || DpPrice || ',' || S3 FROM MasterPlanGoods g JOIN MasterPlanDetail d USING (MasterPlanGoodsID) WHERE g.MasterPlanID = @p0", id));
             }
         }

@@ -29,35 +29,26 @@ namespace Torvoza.Core
             string id = ConvertService.ConvertToString(r[goodsDetailIDField]);
             bool edit = status != EditStatus.Browse;
             DataTable sizes = DbHelper.Query("SELECT SizeNo, Size FROM Size WHERE Size_Class = @p0 AND SizeNo <= @p1 ORDER BY SizeNo", r["Size_Class"], CacheManager.MaxSizeCount);
-            DataTable dt = new DataTable();
-            dt.Columns.Add("ColorID");
-            dt.Columns.Add("Long");
-            foreach (DataRow s in sizes.Rows)
-                dt.Columns.Add("S" + s["SizeNo"], typeof(int));
             DataRow[] old = sizeTable.Select(string.Format("{0} = '{1}'", goodsDetailIDField, id));
-            foreach (DataRow o in old)
-            {
-                DataRow n = dt.NewRow();
-                foreach (DataColumn c in dt.Columns)
-                    n[c] = o[c.ColumnName];
-                dt.Rows.Add(n);
-            }
 
             Form form = new Form();
             form.Text = "尺码录入 - " + r["Goods_No"];
             form.StartPosition = FormStartPosition.CenterParent;
+            // 不绑定数据源：Mono的DataGridView在绑定表的新行里输入时多加一行空行，输入的行却不提交
             DataGridView grid = new DataGridView();
             grid.Dock = DockStyle.Fill;
             grid.AllowUserToAddRows = edit;
             grid.ReadOnly = !edit;
-            grid.DataSource = dt;
-            grid.DataBindingComplete += delegate
+            grid.Columns.Add("ColorID", "颜色");
+            grid.Columns.Add("Long", "内长");
+            foreach (DataRow s in sizes.Rows)
+                grid.Columns.Add("S" + s["SizeNo"], ConvertService.ConvertToString(s["Size"]));
+            foreach (DataRow o in old)
             {
-                grid.Columns["ColorID"].HeaderText = "颜色";
-                grid.Columns["Long"].HeaderText = "内长";
-                foreach (DataRow s in sizes.Rows)
-                    grid.Columns["S" + s["SizeNo"]].HeaderText = ConvertService.ConvertToString(s["Size"]);
-            };
+                DataGridViewRow n = grid.Rows[grid.Rows.Add()];
+                foreach (DataGridViewColumn c in grid.Columns)
+                    n.Cells[c.Index].Value = o[c.Name];
+            }
             Button ok = new Button();
             ok.Text = "确定";
             ok.Dock = DockStyle.Bottom;
@@ -72,16 +63,20 @@ namespace Torvoza.Core
             foreach (DataRow o in old)
                 o.Delete();
             int total = 0;
-            foreach (DataRow n in dt.Rows)
+            foreach (DataGridViewRow n in grid.Rows)
             {
-                if (n.RowState == DataRowState.Deleted) continue;
+                if (n.IsNewRow) continue;
                 DataRow s = sizeTable.NewRow();
-                foreach (DataColumn c in dt.Columns)
-                    s[c.ColumnName] = n[c];
+                foreach (DataGridViewColumn c in grid.Columns)
+                {
+                    object v = n.Cells[c.Index].Value ?? DBNull.Value;
+                    s[c.Name] = c.Index < 2 || v is DBNull ? v : (object)ConvertService.ConvertToInt(v);
+                }
                 s[goodsDetailIDField] = id;
                 if (sizeTable.Columns.Contains("MasterPlanID")) s["MasterPlanID"] = r["MasterPlanID"];
+                s["Color"] = DbHelper.Scalar("SELECT Color FROM Color WHERE ColorID = @p0", s["ColorID"]) ?? DBNull.Value;
                 int qty = BusinessCommon.SizeQuantity(s, CacheManager.MaxSizeCount);
-                if (qty == 0 && ConvertService.ConvertToString(n["ColorID"]).Length == 0) continue;
+                if (qty == 0 && ConvertService.ConvertToString(s["ColorID"]).Length == 0) continue;
                 sizeTable.Rows.Add(s);
                 total += qty;
             }

@@ -171,7 +171,7 @@ namespace Torvoza.Eip.BillExchange
                 {
                     DataSet ds = (DataSet)agent.GetMethod("SelectByID").Invoke(null, new object[] { "" });
                     DataRow m = ds.Tables[0].Rows.Add();
-                    m["PlanDate"] = Generic.GetServerDate();
+                    m["PlanDate"] = Generic.GetServerDate().Date;
                     m["Operator"] = GlobalObject.UserID;
                     m["Posted"] = false;
                     m["Flag"] = false;

@@ -411,6 +411,13 @@ namespace DevExpress.XtraGrid.Views.Grid
         {
             DataRow r = this.GetDataRow(rowHandle);
             if (r == null) return;
+            // 正在编辑的单元格放弃编辑器里的值，显示设置的值
+            DataGridView g = this.GridControl.Grid;
+            if (g.IsCurrentCellInEditMode && g.CurrentCell.RowIndex == rowHandle && this.ColumnOf(g.CurrentCell.ColumnIndex) == this.columns[fieldName])
+            {
+                this.editOld = null;
+                g.CancelEdit();
+            }
             r[fieldName] = value ?? DBNull.Value;
             this.RaiseCellValueChanged(rowHandle, this.columns[fieldName]);
         }
