@@ -38,7 +38,7 @@ namespace Torvoza.Core
                 GenericCommon.CopyDataRow(s, goodsRow);
                 s["ColorID"] = scanRow["ColorID"];
                 s["Long"] = scanRow["Long"];
-                s["Color"] = DbHelper.Scalar("SELECT Color FROM Color WHERE ColorID = @p0", scanRow["ColorID"]) ?? DBNull.Value;
+                s["Color"] = GetColorName(scanRow["ColorID"]);
             }
             int total = 0;
             for (int i = 0; i < qty.Length; i++)
@@ -46,6 +46,12 @@ namespace Torvoza.Core
             foreach (DataRow r in size.Select(filter))
                 total += SizeQuantity(r, qty.Length);
             goodsRow["Quantity"] = total;
+        }
+
+        /// <summary>颜色编号的颜色名称，没有时为DBNull</summary>
+        internal static object GetColorName(object colorID)
+        {
+            return DbHelper.Scalar("SELECT Color FROM Color WHERE ColorID = @p0", colorID) ?? DBNull.Value;
         }
     }
 }

@@ -74,7 +74,7 @@ namespace Torvoza.Core
                 }
                 s[goodsDetailIDField] = id;
                 if (sizeTable.Columns.Contains("MasterPlanID")) s["MasterPlanID"] = r["MasterPlanID"];
-                s["Color"] = DbHelper.Scalar("SELECT Color FROM Color WHERE ColorID = @p0", s["ColorID"]) ?? DBNull.Value;
+                s["Color"] = BusinessCommon.GetColorName(s["ColorID"]);
                 int qty = BusinessCommon.SizeQuantity(s, CacheManager.MaxSizeCount);
                 if (qty == 0 && ConvertService.ConvertToString(s["ColorID"]).Length == 0) continue;
                 sizeTable.Rows.Add(s);
