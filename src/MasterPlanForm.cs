@@ -211,7 +211,7 @@ namespace Torvoza.Eip
                 {
                     deliveryDate = deDate.DateTime.AddDays(goodsDate).ToShortDateString();
                 }
-                foreach (DataRow r in _DsMain.Tables[GOODDETAILTABLE].Rows)
+                foreach (DataRow r in _DsMain.Tables[GOODDETAILTABLE].Select())
                 {
                     r["ModifyLock"] = 0;
                     r["Check"] = 0;
@@ -1418,7 +1418,7 @@ namespace Torvoza.Eip
             if (deDate.Text.Length > 0)
             {
                 string deliveryDate = deDate.DateTime.AddDays(goodsDate).ToShortDateString();
-                foreach(DataRow r in _DsMain.Tables[GOODDETAILTABLE].Rows)
+                foreach(DataRow r in _DsMain.Tables[GOODDETAILTABLE].Select())
                 {
                     r["Deliver_Date"] = deliveryDate;
                 }

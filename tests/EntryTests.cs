@@ -125,6 +125,23 @@ namespace Tests
             typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(g, new object[] { new KeyEventArgs(Keys.Delete) });
             Assert.Equal(0, this.Goods.RowCount);
             Assert.Equal(0, this.Field<DataSet>("_DsMain").Tables["MasterPlanDetail"].Select().Length);
+            // The deleted line stays in the table as a deleted row: the plan date and the import pass it by.
+            DateEdit date = this.Get<DateEdit>("deDate");
+            date.Controls[0].Focus();
+            date.DateTime = DateTime.Today;
+            this.Get<TextEdit>("txtManual_ID").Controls[0].Focus();
+            string file = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllLines(file, new[] { "Goods_No,Goods_Name,ColorID,Long,S1", "G002,,02,,1" });
+            Func<Control, System.Collections.Generic.IEnumerable<Control>> all = null;
+            all = c => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(all(x)));
+            this.Answer(f =>
+            {
+                all(f).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+                all(f).OfType<Button>().First(b => b.Text == "Open").PerformClick();
+                return DialogResult.OK;
+            });
+            this.Click("Import");
+            Assert.Equal(DateTime.Today, this.Goods.GetFocusedDataRow()["Deliver_Date"]);
         }
 
         [Theory]
