@@ -106,11 +106,20 @@ namespace Tests
         [Fact]
         public void EnterOnTheGoodsCodeFillsTheLine()
         {
-            this.Open();
+            SeedBills();
+            this.Open("MP20261202001");
+            this.Goods.FocusedColumn = this.Goods.Columns["Goods_No"];
+            Action<Keys> key = k => typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(this.Goods.GridControl.Controls[0], new object[] { new KeyEventArgs(k) });
+            key(Keys.Enter);
+            Assert.Equal(50m, this.Goods.GetFocusedDataRow()["Price"]);
             this.Click("New");
+            this.Answer(DialogResult.Yes);
+            key(Keys.Delete);
+            key(Keys.Enter);
+            this.Goods.NewRow();
             this.Goods.GetFocusedDataRow()["Goods_No"] = "G002";
             this.Goods.FocusedColumn = this.Goods.Columns["Goods_No"];
-            typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(this.Goods.GridControl.Controls[0], new object[] { new KeyEventArgs(Keys.Enter) });
+            key(Keys.Enter);
             Assert.Equal("女式长裤 GY01 0", string.Join(" ", this.Goods.GetFocusedDataRow()["Goods_Name"], this.Goods.GetFocusedDataRow()["Supply_No"], this.Goods.GetFocusedDataRow()["Price"]));
         }
 

@@ -248,11 +248,11 @@ namespace Torvoza.Core
 
         #region 商品
         /// <summary>
-        /// 商品明细的货号回车：调用所属窗体的EnterToGetGoodsIDNew
+        /// 编辑状态下商品明细的货号回车：调用所属窗体的EnterToGetGoodsIDNew
         /// </summary>
         public static void BillGoodsDetailKeyDown(DevGridView view, KeyEventArgs e)
         {
-            if (e.KeyCode != Keys.Enter || view.FocusedColumn == null || view.FocusedColumn.FieldName != "Goods_No") return;
+            if (e.KeyCode != Keys.Enter || !view.OptionsBehavior.Editable || view.GetFocusedDataRow() == null || view.FocusedColumn == null || view.FocusedColumn.FieldName != "Goods_No") return;
             Form form = view.GridControl.FindForm();
             MethodInfo method = form == null ? null : form.GetType().GetMethod("EnterToGetGoodsIDNew", Type.EmptyTypes);
             if (method != null) method.Invoke(form, null);
