@@ -72,6 +72,20 @@ namespace Tests
         }
 
         [Fact]
+        public void ChangedOrClearedGoodsCodeDropsItsSizes()
+        {
+            SeedBills();
+            this.Open("MP20261201001");
+            this.Click("Modify");
+            this.Type(this.Goods, "Goods_No", "G002");
+            Assert.Equal(0, this.Goods.GetFocusedDataRow()["Quantity"]);
+            this.SizeForm(2, 3);
+            this.Type(this.Goods, "Goods_No", "");
+            this.Click("Save");
+            Assert.Equal(0L, Value("SELECT COUNT(*) FROM MasterPlanDetail WHERE MasterPlanID = 'MP20261201001'"));
+        }
+
+        [Fact]
         public void CancelBringsBackTheStoredValues()
         {
             SeedBills();

@@ -32,6 +32,9 @@ namespace Tests
             Assert.Equal("管理员", m["OperatorName"]);
             Assert.Equal(1, m["PrintTimes"]);
             Assert.Equal(2, Value("SELECT PrintTimes FROM MasterPlan WHERE Manual_ID = 'SG1'"));
+            this.Click("Modify");
+            this.Click("Save");
+            Assert.Equal(2, Value("SELECT PrintTimes FROM MasterPlan WHERE Manual_ID = 'SG1'"));
         }
 
         [Fact]

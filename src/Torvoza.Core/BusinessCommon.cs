@@ -308,6 +308,7 @@ namespace Torvoza.Core
             {
                 foreach (DataRow s in size.Select(string.Format("{0} = '{1}'", goodsDetailIDField, id)))
                     s.Delete();
+                r["Quantity"] = 0;
             }
             if (id.Length == 0) r[goodsDetailIDField] = Guid.NewGuid().ToString();
             r[billIDField] = billID;

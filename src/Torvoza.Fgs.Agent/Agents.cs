@@ -81,7 +81,7 @@ namespace Torvoza.Fgs.Agent
         }
 
         /// <summary>
-        /// 保存整张单据（一个事务）；新单编号 MP + yyyyMMdd + 3 位流水。返回单号
+        /// 保存整张单据（一个事务），不存没有货号的商品行及其尺码，修改时保留打印次数；新单编号 MP + yyyyMMdd + 3 位流水。返回单号
         /// </summary>
         public static string Save(DataSet ds, bool isModify, string billID, string userID)
         {
@@ -92,6 +92,7 @@ namespace Torvoza.Fgs.Agent
             {
                 if (isModify)
                 {
+                    m["PrintTimes"] = DbHelper.Scalar(cn, "SELECT PrintTimes FROM MasterPlan WHERE MasterPlanID=@p0", id);
                     DbHelper.UpdateRow(cn, "MasterPlan", m, "MasterPlanID", id);
                     DbHelper.Execute(cn, "DELETE FROM MasterPlanDetail WHERE MasterPlanID=@p0;DELETE FROM MasterPlanGoods WHERE MasterPlanID=@p0", id);
                 }
@@ -106,7 +107,10 @@ namespace Torvoza.Fgs.Agent
                 foreach (DataRow r in ds.Tables["MasterPlanGoods"].Select("Goods_No <> ''"))
                     DbHelper.InsertRow(cn, "MasterPlanGoods", r, "MasterPlanID", id);
                 foreach (DataRow r in ds.Tables["MasterPlanDetail"].Rows)
-                    DbHelper.InsertRow(cn, "MasterPlanDetail", r, "MasterPlanID", id);
+                {
+                    if (ds.Tables["MasterPlanGoods"].Select("Goods_No <> '' AND MasterPlanGoodsID = '" + r["MasterPlanGoodsID"] + "'").Length > 0)
+                        DbHelper.InsertRow(cn, "MasterPlanDetail", r, "MasterPlanID", id);
+                }
                 if (ds.Tables.Contains("PmDetail"))
                 {
                     DbHelper.Execute(cn, "DELETE FROM PmDetail WHERE PmBill=@p0 AND BillID=@p1", "MasterPlan", id);
