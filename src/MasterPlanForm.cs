@@ -841,6 +841,7 @@ namespace Torvoza.Eip
 
                 SetDeliverDate(gvGoodsDetail.GetFocusedDataRow());
                 SetSupplyDate(gvGoodsDetail.GetFocusedDataRow());
+                ShowDetail();
                 BusinessControlComm.ShowPicture(true, this.gvGoodsDetail);
             }
             else if (gvGoodsDetail.FocusedColumn.FieldName == "Price" || gvGoodsDetail.FocusedColumn.FieldName == "ExpectedPrice")

@@ -42,7 +42,9 @@ namespace Tests
         public void ScanFillsTheBill()
         {
             this.New();
+            this.Type(this.View("dgGoodsDetail"), "Goods_No", "G001");
             this.Scan("6900010101");
+            Assert.Equal(1, this.View("dgSizeDetail").RowCount);
             this.Scan("6900010102", 2);
             this.Scan("6900020201");
             this.Scan("123");
