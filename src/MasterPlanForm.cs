@@ -861,7 +861,7 @@ namespace Torvoza.Eip
             {
                 DataRow dr = this.gvGoodsDetail.GetFocusedDataRow();
                 if (string.IsNullOrWhiteSpace(dr["Supply_No"].ToString())) return;
-                DataRow[] drs = this._DtSupply.Select(string.Format("Supply_No = '{0}'", dr["Supply_No"].ToString()));
+                DataRow[] drs = this._DtSupply.Select(string.Format("Supply_No = '{0}'", dr["Supply_No"].ToString().Replace("'", "''")));
                 if(drs.Length == 0)
                 {
                     dr["Supply_No"] = "";
@@ -894,21 +894,21 @@ namespace Torvoza.Eip
             // example, a stored 3 with a scan of -5 would give -2, so it is rejected.
             if (goodsIntegrateInputer1.barcodeScan1.Quantity < 0)
             {
-                DataRow[] goodDrs = _DsMain.Tables[GOODDETAILTABLE].Select("Goods_No = '" + goodsIntegrateInputer1.barcodeScan1.GoodsNo + "'");
+                DataRow[] goodDrs = _DsMain.Tables[GOODDETAILTABLE].Select("Goods_No = '" + goodsIntegrateInputer1.barcodeScan1.GoodsNo.Replace("'", "''") + "'");
                 if (goodDrs.Length == 0)
                 {
                     ((CommonCustomerEventArgs)e).Cancel = true; return;//商品编号错误
                 }
                 string mainID = goodDrs[0][GOODSDETAILID].ToString();
-                string colorID = goodsIntegrateInputer1.barcodeScan1.ColorID;
-                string longNo = goodsIntegrateInputer1.barcodeScan1.LongNo;
+                string colorID = goodsIntegrateInputer1.barcodeScan1.ColorID.Replace("'", "''");
+                string longNo = goodsIntegrateInputer1.barcodeScan1.LongNo.Replace("'", "''");
                 string sizeField = goodsIntegrateInputer1.barcodeScan1.SizeFieldName;
                 DataRow[] sizeDrs = _DsMain.Tables[SIZEDETAIL].Select(string.Format("MasterPlanGoodsID='{0}' AND ColorID = '{1}' AND Long = '{2}'", mainID, colorID, longNo));
                 if (sizeDrs.Length == 0)
                 {
                     ((CommonCustomerEventArgs)e).Cancel = true; return;//尺码明细表数据错误
                 }
-                if ((ConvertService.ConvertToInt(sizeDrs[0][sizeField]) + goodsIntegrateInputer1.barcodeScan1.Quantity) < 0)
+                if ((ConvertService.ConvertToInt(sizeDrs[0][sizeField]) + goodsIntegrateInputer1.barcodeScan1.Quantity * (goodsIntegrateInputer1.barcodeScan1.IsPmScan ? ConvertService.ConvertToInt(goodsIntegrateInputer1.barcodeScan1.PmRow[sizeField]) : 1)) < 0)
                 {
                     ((CommonCustomerEventArgs)e).Cancel = true; return;//尺码明细表数数量不正确
                 }

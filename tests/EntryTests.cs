@@ -53,7 +53,7 @@ namespace Tests
             Assert.Matches("^MP" + DateTime.Today.ToString("yyyyMMdd") + "001$", id);
             Assert.Equal(id, this.View("devGridControl1").GetFocusedDataRow()["MasterPlanID"]);
             Assert.Equal(35m, Value("SELECT Price FROM MasterPlanGoods WHERE MasterPlanID = @p0 AND Goods_No = 'G001' AND Quantity = 5", id));
-            Assert.Equal(3, Value("SELECT S2 FROM MasterPlanDetail WHERE MasterPlanID = @p0 AND ColorID = '01'", id));
+            Assert.Equal(3, Value("SELECT S2 FROM MasterPlanDetail WHERE MasterPlanID = @p0 AND ColorID = '01' AND Long = ''", id));
             Assert.Equal(2L, Value("SELECT COUNT(*) FROM OperateLog WHERE Operate IN ('新增', '保存')"));
             Assert.False(this.Item("Save").Enabled);
         }
@@ -105,7 +105,7 @@ namespace Tests
             this.Open();
             this.Click("New");
             this.Type(this.Goods, "Goods_No", "G002");
-            this.Answer(f => { f.Controls.OfType<TextBox>().First().Text = "GY02"; f.Controls.OfType<Button>().First().PerformClick(); return DialogResult.OK; });
+            this.Answer(f => { f.Controls.OfType<TextBox>().First().Text = "GY*0"; f.Controls.OfType<TextBox>().First().Text = "GY02"; f.Controls.OfType<Button>().First().PerformClick(); return DialogResult.OK; });
             DataGridView g = (DataGridView)this.Goods.GridControl.Controls[0];
             this.Goods.FocusedColumn = this.Goods.Columns["Supply_No"];
             g.BeginEdit(true);
@@ -208,7 +208,7 @@ namespace Tests
             this.Open("MP20261201001");
             this.Click("Modify");
             this.Type(this.Goods, "Goods_No", "G999");
-            this.Type(this.Goods, "Supply_No", "XX");
+            this.Type(this.Goods, "Supply_No", "X'X");
             Assert.Equal(new[] { "货号不存在：G999", "不存在该供应商！" }, this.Messages);
             Assert.Equal("G001", this.Goods.GetFocusedDataRow()["Goods_No"]);
             Assert.Equal("", this.Goods.GetFocusedDataRow()["Supply_No"]);

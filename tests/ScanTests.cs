@@ -32,7 +32,7 @@ namespace Tests
 
         private void New(bool pm = false)
         {
-            Sql("INSERT INTO Barcode VALUES ('6900010201', 'G001', '02', '', 1); INSERT INTO Pm (PmNo, Goods_No, ColorID, Long, S1, S2, S3) VALUES ('P01', 'G001', '01', '', 1, 2, 1), ('P02', 'G002', '02', '', 0, 1, 1)");
+            Sql("INSERT INTO Barcode VALUES ('6900010201', 'G001', '02', '', 1); INSERT INTO Pm (PmNo, Goods_No, ColorID, Long, S1, S2, S3) VALUES ('P01', 'G001', '01', '', 1, 2, 1), ('P02', 'G002', '02', '', 0, 1, 1), ('P''03', 'G002', '01', '', 1, 3, 0)");
             this.Open();
             this.Click("New");
             if (pm) Key(this.Form, Keys.F5);
@@ -68,6 +68,10 @@ namespace Tests
             Assert.Equal(5L, Value("SELECT SUM(Quantity) FROM PmDetail"));
             this.Form.Dispose();
             this.Open(id);
+            this.Click("Modify");
+            this.Answer(DialogResult.No);
+            this.Scan("6900020201");
+            Assert.Equal("将清空PM录单数据，是否继续？", this.Messages[this.Messages.Count - 1]);
             this.Get<TabControl>("xtraTabControl2").SelectedIndex = 1;
             Assert.Equal(2, this.PmView.RowCount);
         }
@@ -81,8 +85,13 @@ namespace Tests
             this.Scan("6900010201", -1);
             this.Scan("6900010101", -3);
             Assert.Equal(2, this.Qty("G001"));
+            Assert.Equal(3, this.Messages.Count);
             this.Scan("6900010101", -2);
             Assert.Equal(0, this.Qty("G001"));
+            Sql("INSERT INTO Barcode VALUES ('6900010199', 'G001', '01', '32''', 1)");
+            this.Scan("6900010199", 2);
+            this.Scan("6900010199", -1);
+            Assert.Equal(1, this.Qty("G001"));
         }
 
         [Fact]
@@ -110,6 +119,9 @@ namespace Tests
             Key(this.PmView.GridControl.Controls[0], Keys.Delete);
             Assert.Null(this.Qty("G001"));
             Assert.Equal(4, this.Qty("G002"));
+            this.Scan("P'03");
+            this.Scan("P'03", -2);
+            Assert.Equal(8, this.Qty("G002"));
         }
 
         [Fact]

@@ -43,9 +43,14 @@ namespace Torvoza.Controls
 
         public bool IsInit { get; set; }
 
+        /// <summary>PM行；未拉取时先拉取本单的数据</summary>
         public DataTable DataSource
         {
-            get { return this.dataSource; }
+            get
+            {
+                if (!this.IsInit && this.GetPmData != null) this.GetPmData(this, new CommonCustomerEventArgs());
+                return this.dataSource;
+            }
             set
             {
                 this.gridControl1.DataSource = this.dataSource = value;
@@ -89,7 +94,7 @@ namespace Torvoza.Controls
         /// <summary>扫描的包数加到该PM号的行，没有时加一行</summary>
         public void MergeDataSource(DataRow pmRow)
         {
-            DataRow[] rs = this.dataSource.Select("PmNo = '" + pmRow["PmNo"] + "'");
+            DataRow[] rs = this.dataSource.Select("PmNo = '" + pmRow["PmNo"].ToString().Replace("'", "''") + "'");
             DataRow r = rs.Length > 0 ? rs[0] : this.dataSource.Rows.Add();
             int packs = ConvertService.ConvertToInt(r["Quantity"]) + ConvertService.ConvertToInt(pmRow["Quantity"]);
             GenericCommon.CopyDataRow(r, pmRow);

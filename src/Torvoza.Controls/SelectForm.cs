@@ -32,11 +32,11 @@ namespace Torvoza.Controls
             this.grid.AllowUserToAddRows = false;
             this.grid.AutoGenerateColumns = false;
             this.grid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
-            this.grid.CellDoubleClick += delegate { this.ReturnRow(); };
+            this.grid.CellDoubleClick += delegate(object sender, DataGridViewCellEventArgs e) { if (e.RowIndex >= 0) this.ReturnRow(); };
             this.txtFilter.Dock = DockStyle.Top;
             this.txtFilter.TextChanged += delegate
             {
-                this._View.RowFilter = string.Format("{0} LIKE '%{1}%'", this.FilterFieldID, this.txtFilter.Text.Replace("'", "''").Replace("[", "[[]").Replace("%", "[%]"));
+                this._View.RowFilter = string.Format("{0} LIKE '%{1}%'", this.FilterFieldID, this.txtFilter.Text.Replace("'", "''").Replace("[", "[[]").Replace("%", "[%]").Replace("*", "[*]"));
             };
             this.Controls.Add(this.grid);
             this.Controls.Add(this.txtFilter);

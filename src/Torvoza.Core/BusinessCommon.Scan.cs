@@ -31,7 +31,7 @@ namespace Torvoza.Core
                 isAddGoods = true;
             }
             string filter = goodsDetailIDField + " = '" + goodsRow[goodsDetailIDField] + "'";
-            rs = size.Select(string.Format("{0} AND ISNULL(ColorID, '') = '{1}' AND ISNULL(Long, '') = '{2}'", filter, scanRow["ColorID"], scanRow["Long"]));
+            rs = size.Select(string.Format("{0} AND ISNULL(ColorID, '') = '{1}' AND ISNULL(Long, '') = '{2}'", filter, scanRow["ColorID"].ToString().Replace("'", "''"), scanRow["Long"].ToString().Replace("'", "''")));
             DataRow s = sizeRow = rs.Length > 0 ? rs[0] : size.Rows.Add();
             if (rs.Length == 0)
             {

@@ -73,6 +73,7 @@ namespace Torvoza.Eip
             while (this.IsPmScan && n > 1 && ConvertService.ConvertToInt(r["S" + n]) == 0) n--;
             this.SizeFieldName = "S" + n;
             if (this.ScanCompleted != null) this.ScanCompleted(this, e);
+            if (e.Cancel) BusinessCommon.ShowMessage("本单没有可减的数量：" + code, "");
         }
     }
 }
