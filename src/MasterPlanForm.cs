@@ -837,7 +837,7 @@ namespace Torvoza.Eip
                 dr["Check"] = 0;
                 dr["Flag"] = 0;
 
-                SetPrice(gvGoodsDetail.GetFocusedDataRow(), inputGoodsNo, decimal.MinusOne);
+                SetPrice(gvGoodsDetail.GetFocusedDataRow(), inputGoodsNo.Trim(), decimal.MinusOne);
 
                 SetDeliverDate(gvGoodsDetail.GetFocusedDataRow());
                 SetSupplyDate(gvGoodsDetail.GetFocusedDataRow());

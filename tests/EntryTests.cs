@@ -37,7 +37,7 @@ namespace Tests
             this.Click("New");
             Assert.Equal("新增状态", this.Get<TextEdit>("txtMasterPlanID").Text);
             Assert.Equal(1, this.Goods.RowCount);
-            this.Type(this.Goods, "Goods_No", "G001");
+            this.Type(this.Goods, "Goods_No", "G001 ");
             DataRow line = this.Goods.GetFocusedDataRow();
             Assert.Equal("男式衬衫", line["Goods_Name"]);
             Assert.Equal("GY01", line["Supply_No"]);

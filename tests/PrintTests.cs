@@ -70,6 +70,10 @@ namespace Tests
             button("删除").PerformClick();
             Assert.Null(Value("SELECT 1 FROM PrintTemplate"));
             Assert.False(File.Exists(file));
+            this.Answer(f => { f.Controls.OfType<TextBox>().First().Text = "A4/B5"; return DialogResult.OK; });
+            button("新增").PerformClick();
+            Assert.True(File.Exists(Path.Combine(Dir, "B5.repx")));
+            File.Delete(Path.Combine(Dir, "B5.repx"));
             m.Dispose();
         }
     }

@@ -64,7 +64,7 @@ namespace Torvoza.Eip.ReportManager
             input.Controls.Add(ok);
             input.AcceptButton = ok;
             string text = input.ShowDialog(this) == DialogResult.OK ? name.Text.Trim() : "";
-            string file = Path.Combine(this.ModuleID, text + ".repx");
+            string file = Path.Combine(this.ModuleID, Path.GetFileName(text.Replace('\\', Path.DirectorySeparatorChar)) + ".repx");
             if (text == "" || File.Exists(Path.Combine(Dir, file)))
                 return;
             Directory.CreateDirectory(Path.Combine(Dir, this.ModuleID));
