@@ -64,6 +64,9 @@ namespace Tests
             SeedBills();
             this.Open("MP20261201001");
             this.Click("Modify");
+            Assert.True(this.Get<TextEdit>("txtManual_ID").Controls[0].Focused);
+            typeof(Control).GetMethod("ProcessDialogKey", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(this.Get<TextEdit>("txtManual_ID"), new object[] { Keys.Enter });
+            Assert.True(this.Get<MemoEdit>("txtRemark").ContainsFocus);
             this.Get<MemoEdit>("txtRemark").Text = "加急";
             this.Click("Save");
             Assert.Equal("加急", Value("SELECT Remark FROM MasterPlan WHERE MasterPlanID = 'MP20261201001'"));

@@ -139,10 +139,17 @@ namespace DevExpress.XtraEditors
         {
             if (keyData == Keys.Enter && this.EnterMoveNextControl && this.Parent != null)
             {
-                this.Parent.SelectNextControl(this, true, true, true, true);
+                this.Parent.SelectNextControl(this, true, true, false, true);
                 return true;
             }
             return base.ProcessDialogKey(keyData);
+        }
+
+        /// <summary>The focus goes on to the inner control that takes the keys.</summary>
+        protected override void OnGotFocus(EventArgs e)
+        {
+            base.OnGotFocus(e);
+            if (this.Controls.Count > 0) this.Controls[0].Focus();
         }
     }
 
