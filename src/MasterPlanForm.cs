@@ -479,7 +479,7 @@ namespace Torvoza.Eip
             // data for users without that right.
             Dictionary<string, List<string>> listHidePriceFields = new Dictionary<string, List<string>>()
             {
-                {"MasterPlanShowPurPrice",  new List<string>{"Discount","Price","UnitPrice","Amount"} }
+                {"MasterPlanShowPurPrice",  new List<string>{"Discount","Price","UnitPrice","Amount","ExpectedPrice","ExpectedAmount"} }
             };
             BusinessCommon.HidePriceFieldsValueByRightWhenPrint(dsPrint, listHidePriceFields);
             #endregion

@@ -18,6 +18,7 @@ namespace Tests
         {
             SeedBills();
             if (!right) Sql("DELETE FROM UserRight WHERE RightID = 'MasterPlanShowPurPrice'");
+            Sql("UPDATE MasterPlanGoods SET ExpectedPrice = 40");
             this.Open("MP20261201001");
             DataSet ds = null;
             this.Answer(f => { ds = ((DataTable)f.Controls.OfType<DataGridView>().First().DataSource).DataSet; return DialogResult.OK; });
@@ -27,6 +28,7 @@ namespace Tests
             DataRow g = ds.Tables["MasterPlanGoods"].Rows[0];
             Assert.Equal(right ? (object)35m : DBNull.Value, g["Price"]);
             Assert.Equal(right ? (object)175m : DBNull.Value, g["Amount"]);
+            Assert.Equal(right ? (object)200m : DBNull.Value, g["ExpectedAmount"]);
             Assert.Equal("黑色", ds.Tables["MasterPlanDetail"].Rows[0]["Color"]);
             DataRow m = ds.Tables["MasterPlan"].Rows[0];
             Assert.Equal("管理员", m["OperatorName"]);
