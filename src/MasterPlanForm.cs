@@ -790,7 +790,7 @@ namespace Torvoza.Eip
                 SetPrice(gvGoodsDetail.GetFocusedDataRow(), strInputGoodsNo, decimal.MinusOne);
 
                 SetDeliverDate(gvGoodsDetail.GetFocusedDataRow());
-                SetSupplyDate(gvGoodsDetail.GetFocusedDataRow());
+                SetSupply(gvGoodsDetail.GetFocusedDataRow());
             }
             ShowDetail();
         }
@@ -840,7 +840,7 @@ namespace Torvoza.Eip
                 SetPrice(gvGoodsDetail.GetFocusedDataRow(), inputGoodsNo.Trim(), decimal.MinusOne);
 
                 SetDeliverDate(gvGoodsDetail.GetFocusedDataRow());
-                SetSupplyDate(gvGoodsDetail.GetFocusedDataRow());
+                SetSupply(gvGoodsDetail.GetFocusedDataRow());
                 ShowDetail();
                 BusinessControlComm.ShowPicture(true, this.gvGoodsDetail);
             }
@@ -942,7 +942,7 @@ namespace Torvoza.Eip
                 r1["DpPrice"] = goodsIntegrateInputer1.barcodeScan1.IsPmScan ? goodsIntegrateInputer1.barcodeScan1.PmRow["DpPrice"] : goodsIntegrateInputer1.barcodeScan1.Row["DpPrice"];
                 SetDeliverDate(r1);
                 SetPrice(r1, ConvertService.ConvertToString(r1["Goods_No"]), decimal.MinusOne);
-                SetSupplyDate(gvGoodsDetail.GetFocusedDataRow());
+                SetSupply(gvGoodsDetail.GetFocusedDataRow());
             }
         }
         /// <summary>
@@ -1025,7 +1025,7 @@ namespace Torvoza.Eip
         /// Only fills the supplier when the line has none. It takes the supplier from the goods
         /// record, but only if that supplier is in the list loaded for this user.
         /// </summary>
-        private void SetSupplyDate(DataRow currentRow)
+        private void SetSupply(DataRow currentRow)
         {
             if (string.IsNullOrWhiteSpace(ConvertService.ConvertToString(currentRow["Supply_No"])))
             {
