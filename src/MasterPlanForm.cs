@@ -952,7 +952,7 @@ namespace Torvoza.Eip
         private void SetPrice(DataRow currentRow, string goodsNo, decimal priceInput)
         {
             decimal price = new decimal();
-            if (priceInput != (decimal)(-1))
+            if (priceInput != decimal.MinusOne)
             {
                 price = priceInput;
             }
@@ -983,7 +983,7 @@ namespace Torvoza.Eip
                         break;
                     case "4":
                         #region 按批发价
-                        DataTable dtWholeSalePrice = Torvoza.Fgs.Agent.Goods.Select(goodsNo, (DataTable)null, "WholeSalePrice");
+                        DataTable dtWholeSalePrice = Torvoza.Fgs.Agent.Goods.Select(goodsNo, null, "WholeSalePrice");
                         if (GenericCommon.IsHasRow(dtWholeSalePrice))
                             price = ConvertService.ConvertToDecimal(dtWholeSalePrice.Rows[0]["WholeSalePrice"]);
                         break;
@@ -995,7 +995,7 @@ namespace Torvoza.Eip
                 if (price == 0 && Regent.Generic.GlobalRegent.CacheManager.GetOption("PurchasePriceGetInPriceForZero") == "1" && priceType != "4")
                 {
                     #region 当采购价为零时，取批发价
-                    DataTable dtWs = Torvoza.Fgs.Agent.Goods.Select(goodsNo, (DataTable)null, "WholeSalePrice");
+                    DataTable dtWs = Torvoza.Fgs.Agent.Goods.Select(goodsNo, null, "WholeSalePrice");
                     if (GenericCommon.IsHasRow(dtWs))
                         price = ConvertService.ConvertToDecimal(dtWs.Rows[0]["WholeSalePrice"]);
                     #endregion
@@ -1371,7 +1371,7 @@ namespace Torvoza.Eip
         #endregion
         private void InitData()
         {
-            _DtSupply = BusinessCommon.GetSupplierList(GlobalObject.UserID, true, (string[])null);
+            _DtSupply = BusinessCommon.GetSupplierList(GlobalObject.UserID, true, null);
 
 
             buttonEdit.ButtonClick += new DevExpress.XtraEditors.Controls.ButtonPressedEventHandler(buttonEdit_ButtonClick);
