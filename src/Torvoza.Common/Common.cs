@@ -36,8 +36,7 @@ namespace Torvoza.Common
 
         public static int ConvertToInt(object value)
         {
-            decimal d = ConvertToDecimal(value);
-            return (int)d;
+            return (int)ConvertToDecimal(value);
         }
 
         public static decimal ConvertToDecimal(object value)

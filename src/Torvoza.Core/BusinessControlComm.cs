@@ -70,7 +70,7 @@ namespace Torvoza.Core
                 foreach (DataGridViewColumn c in grid.Columns)
                 {
                     object v = n.Cells[c.Index].Value ?? DBNull.Value;
-                    s[c.Name] = c.Index < 2 ? ConvertService.ConvertToString(v) : v is DBNull ? v : (object)ConvertService.ConvertToInt(v);
+                    s[c.Name] = c.Index < 2 ? ConvertService.ConvertToString(v) : v is DBNull ? v : ConvertService.ConvertToInt(v);
                 }
                 s[goodsDetailIDField] = id;
                 if (sizeTable.Columns.Contains("MasterPlanID")) s["MasterPlanID"] = r["MasterPlanID"];
